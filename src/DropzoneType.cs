@@ -1,9 +1,9 @@
 /// <summary>
-/// Any is 0, so an unset DropzoneType field means Any.
+/// All is 0, so an unset DropzoneType field means All.
 /// </summary>
 public enum DropzoneType
 {
-    Any,
+    All,
     Hole,
     Seed,
     Basket,

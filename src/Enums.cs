@@ -1,5 +1,7 @@
 using UnityEngine;
 
+namespace CyraTo;
+
 public class Enums
 {
     /// <summary>

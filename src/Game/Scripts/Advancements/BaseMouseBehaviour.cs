@@ -1,6 +1,5 @@
 namespace Game.Scripts.Advancements
 {
-    using Interfaces;
     using UnityEngine;
     using UnityEngine.EventSystems;
     using UnityEngine.Events;

@@ -4,9 +4,7 @@ namespace Game.Scripts.MonoBehaviours
     using System.Collections;
     using System.Collections.Generic;
     using System.Linq;
-    using Enums;
     using UnityEngine;
-    using Utils;
     using Sprite = UnityEngine.Sprite;
 
     /// <summary>

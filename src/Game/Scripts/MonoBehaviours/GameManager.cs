@@ -1,9 +1,7 @@
 namespace Game.Scripts.MonoBehaviours
 {
     using System.Collections;
-    using Enums;
     using UnityEngine;
-    using Utils;
 
     /// <summary>
     /// Holds the global input block and passes sound calls to the SoundManager.

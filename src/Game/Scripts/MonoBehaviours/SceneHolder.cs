@@ -4,7 +4,6 @@ namespace Game.Scripts.MonoBehaviours
     using System.Collections;
     using System.Collections.Generic;
     using System.Linq;
-    using Enums;
     using UnityEngine;
     using Debug = UnityEngine.Debug;
     using Random = UnityEngine.Random;

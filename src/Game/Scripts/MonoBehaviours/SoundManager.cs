@@ -3,7 +3,6 @@ namespace Game.Scripts.MonoBehaviours
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Enums;
     using UnityEngine;
 
     /// <summary>

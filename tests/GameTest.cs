@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts on a clean engine, with its own PlayerPrefs file and a fixed random seed, and
+/// builds the objects that a scene would hold.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string PrefsFile = Path.Combine(Path.GetTempPath(), $"prefs-{Guid.NewGuid():N}.txt");
+
+    protected GameTest()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", PrefsFile);
+        Host.Reset();
+        UnityEngine.Random.InitState(7);
+        GeneralSettings.IsBlockInput = false;
+    }
+
+    public void Dispose()
+    {
+        Host.Reset();
+        File.Delete(PrefsFile);
+    }
+
+    /// <summary>A new object with the component, under the parent when one is given.</summary>
+    protected static T New<T>(string name, Component parent = null) where T : Component
+    {
+        var gameObject = new GameObject(name);
+        if (parent != null) gameObject.transform.SetParent(parent.transform, false);
+        return gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
+    }
+}
