@@ -12,8 +12,12 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string PrefsFile = Path.Combine(Path.GetTempPath(), $"prefs-{Guid.NewGuid():N}.txt");
 
+    /// <summary>What the game logged, and the sounds it played, during the test.</summary>
+    protected readonly StringWriter Log = new StringWriter();
+
     protected GameTest()
     {
+        Console.SetOut(Log);
         Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", PrefsFile);
         Host.Reset();
         UnityEngine.Random.InitState(7);

@@ -11,7 +11,11 @@ namespace UnityEngine
     {
         public static void Reset()
         {
-            foreach (var o in Engine.objects.ToList()) o.destroyed = true;
+            foreach (var o in Engine.objects.ToList())
+            {
+                foreach (var c in o.components) c.destroyed = true;
+                o.destroyed = true;
+            }
             Engine.Reset();
             GUI.labels.Clear();
             GUI.click = null;

@@ -65,9 +65,6 @@ namespace Game.Scripts.MonoBehaviours
             YManager.AppTryExit();
         }
 
-        /// <summary>
-        /// sourceIndex is accepted but not passed on, so the sound always plays on source 0.
-        /// </summary>
         public void PlaySoundWithDelay(SoundType type, string soundName,int sourceIndex ,float delay)
         {
             StartCoroutine(_PlaySoundWithDelay(type,soundName,sourceIndex,delay));
@@ -76,7 +73,7 @@ namespace Game.Scripts.MonoBehaviours
         private IEnumerator _PlaySoundWithDelay(SoundType type, string soundName,int sourceIndex ,float delay)
         {
             yield return new WaitForSeconds(delay);
-            PlaySound(type, soundName);
+            PlaySound(type, soundName, sourceIndex);
         }
 
         public void PlayAndRepeatSound(SoundType type, string soundName,int sourceIndex ,float delay, int repeat)
@@ -90,7 +87,7 @@ namespace Game.Scripts.MonoBehaviours
         /// </summary>
         private IEnumerator _PlayAndRepeatSound(SoundType type, string soundName,int sourceIndex ,float delay, int repeat)
         {
-            PlaySound(type, soundName);
+            PlaySound(type, soundName, sourceIndex);
             if (repeat == 0)
             {
                 yield break;
