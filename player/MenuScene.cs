@@ -130,7 +130,117 @@ public class MenuScene
             Character = Character(type + "Character", mainScene.transform)
         }).ToList();
 
+        Shop(root);
+        Farm(mainScene.transform);
         foreach (var reset in Root.GetComponentsInChildren<Reset>(true)) reset.OnValidate();
+    }
+
+    /// <summary>
+    /// The shop's pages (coins, products, decorations), each item clicked through its
+    /// MouseDownBehaviour, the close and page buttons, and the buy-coins screen.
+    /// </summary>
+    private void Shop(Transform root)
+    {
+        var shop = ShopManager;
+        shop.Shop = Slide(Add<AnimationCurveBehaviour>("ShopPanel", shop.transform), new Vector3(0f, 3f, -5f), new Vector3(0f, 0f, -5f));
+        shop.Shop.transform.position = shop.Shop.Origin;
+        shop.Background = Add<Disolve>("ShopBackground", shop.transform);
+        shop.Background.Sprites = new[] { shop.Background.gameObject.AddComponent<SpriteRenderer>() };
+        shop.CurrentCoinsText = Add<TextMesh>("ShopCoins", shop.Shop.transform);
+        shop.ShopScroll = Add<ShopScroll>("ShopContainer", shop.Shop.transform);
+        shop.Container = shop.ShopScroll.transform;
+        Button<Transform>("ShopClose", shop.Shop.transform, shop.Close);
+        Button<Transform>("ShopLeft", shop.Shop.transform, shop.MoveLeft);
+        Button<Transform>("ShopRight", shop.Shop.transform, shop.MoveRight);
+
+        var pages = new[] { "CoinsPage", "ProductsPage", "FarmPage" };
+        shop.Contents = pages.Select((name, i) => Add<Transform>(name, shop.Container)).ToList();
+        for (var i = 0; i < pages.Length; i++)
+        {
+            var index = i;
+            shop.Contents[i].localPosition = new Vector3(2.5f * i, 0f, 0f);
+            Button<Transform>(pages[i].Replace("Page", "Tab"), shop.Shop.transform, () => shop.ChangeContent(index));
+        }
+
+        ShopItem(shop.Contents[0], "Coins5Ad", ShopItemType.Coin, CyraTo.Enums.BuyMoney.buymoney_5, 5);
+        ShopItem(shop.Contents[0], "Coins10", ShopItemType.Coin, CyraTo.Enums.BuyMoney.buymoney_10, 10);
+        ShopItem(shop.Contents[0], "Coins25", ShopItemType.Coin, CyraTo.Enums.BuyMoney.buymoney_25, 25);
+        ShopItem(shop.Contents[0], "Coins50", ShopItemType.Coin, CyraTo.Enums.BuyMoney.buymoney_50, 50);
+        ShopItem(shop.Contents[0], "Coins100", ShopItemType.Coin, CyraTo.Enums.BuyMoney.buymoney_100, 100);
+        foreach (var type in Games) ShopItem(shop.Contents[1], "Buy" + type, type, 0, 3);
+        foreach (var type in Decorations.Keys)
+        {
+            for (var variant = 0; variant < 2; variant++)
+            {
+                ShopItem(shop.Contents[2], $"Buy{type}{variant}", type, (CyraTo.Enums.BuyMoney)variant, 10).IsPermanent = true;
+            }
+        }
+
+        shop.BuyCoinsScreen = Slide(Add<AnimationCurveBehaviour>("BuyCoinsScreen", root), new Vector3(0f, 3f, -6f), new Vector3(0f, 0f, -6f));
+        shop.BuyCoinsScreen.transform.position = shop.BuyCoinsScreen.Origin;
+        shop.BuyCoinsScreenBackground = Add<Disolve>("BuyCoinsBackground", shop.BuyCoinsScreen.transform);
+        shop.BuyCoinsScreenBackground.Sprites = new[] { shop.BuyCoinsScreenBackground.gameObject.AddComponent<SpriteRenderer>() };
+        ShopItem(shop.BuyCoinsScreen.transform, "AdCoins", ShopItemType.Coin, CyraTo.Enums.BuyMoney.buymoney_5, 5);
+        Button<Transform>("BuyCoinsClose", shop.BuyCoinsScreen.transform, shop.CloseBuyCoinsScreen);
+    }
+
+    private ShopItem ShopItem(Transform page, string name, ShopItemType type, CyraTo.Enums.BuyMoney identifier, int cost)
+    {
+        var item = Button<ShopItem>(name, page, null);
+        item.GetComponent<MouseDownBehaviour>().MouseDown.AddListener(item.OnClick);
+        item.ShopManager = ShopManager;
+        item.Type = type;
+        item.s_identifier = identifier;
+        item.ItemCost = cost;
+        item.Text = item.gameObject.AddComponent<TextMesh>();
+        item.Button = Add<Transform>(name + "Price", item.transform).gameObject;
+        return item;
+    }
+
+    /// <summary>The shop's decorations and the farm item each one changes.</summary>
+    public static readonly Dictionary<ShopItemType, FarmItemType> Decorations = new Dictionary<ShopItemType, FarmItemType>
+    {
+        { ShopItemType.Fence, FarmItemType.Fence }, { ShopItemType.FarmHay, FarmItemType.Hay }, { ShopItemType.House, FarmItemType.House },
+        { ShopItemType.Road, FarmItemType.Road }, { ShopItemType.Background, FarmItemType.Background }
+    };
+
+    /// <summary>The farm's decorations, each with its variants, its store-mode icon and line, and sparkle anchors.</summary>
+    private void Farm(Transform mainScene)
+    {
+        FarmManager.ParticlePrefab = Add<ParticleSystem>("Sparkles", Prefabs).transform;
+        FarmManager.FarmItems = Decorations.Values.Select((type, i) =>
+        {
+            var renderer = Add<SpriteRenderer>("Farm" + type, mainScene);
+            renderer.transform.position = new Vector3(-2f + i, -2f, -0.5f);
+            var icon = Button<SpriteRenderer>(type + "Icon", renderer.transform, () => ShopManager.ChangeContent(2));
+            var rise = Slide(icon.gameObject.AddComponent<AnimationCurveBehaviour>(), renderer.transform.position, renderer.transform.position + new Vector3(0f, 0.6f, 0f));
+            rise.Duration = 0.5f;
+            icon.gameObject.AddComponent<LineRenderer>();
+            return new FarmItem
+            {
+                Type = type,
+                SpriteRenderer = renderer,
+                Sprites = Enumerable.Range(0, 2).Select(v => new Sprite { name = $"{type}{v}" }).ToList(),
+                ParticlesPositions = new[] { Add<Transform>(type + "Sparkles", renderer.transform) },
+                Icon = new Sprite { name = type + "Icon" },
+                IconSpriteRenderer = icon
+            };
+        }).ToList();
+    }
+
+    /// <summary>
+    /// Holds the prefab assets that the code copies: inactive, so they stay out of the scene, while
+    /// each one is active itself, as an asset is, and so are its copies.
+    /// </summary>
+    public Transform Prefabs => _prefabs ??= Prefabs_();
+
+    private Transform _prefabs;
+
+    private Transform Prefabs_()
+    {
+        var holder = new GameObject("Prefabs");
+        holder.SetActive(false);
+        return holder.transform;
     }
 
     /// <summary>Activates the scene as Unity does once it is loaded, and runs its first frame.</summary>
@@ -141,11 +251,13 @@ public class MenuScene
         return this;
     }
 
-    /// <summary>What the screen shows: a mini-game, the menu or the start screen.</summary>
+    /// <summary>What the screen shows: a mini-game, the buy-coins screen, the shop, the menu or the start screen.</summary>
     public string Screen()
     {
         var scene = SceneHolder.Scenes.FirstOrDefault(s => s.Scene.activeInHierarchy);
         if (scene != null) return scene.Type.ToString();
+        if (ShopManager.BuyCoinsScreen.transform.position == ShopManager.BuyCoinsScreen.Target) return "buy coins";
+        if (ShopManager.gameObject.activeInHierarchy && ShopManager.Shop.transform.position == ShopManager.Shop.Target) return "shop";
         return Camera.transform.position == MenuCameraPosition ? "menu" : "start screen";
     }
 

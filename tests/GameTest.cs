@@ -19,6 +19,12 @@ public abstract class GameTest : IDisposable
     {
         Console.SetOut(Log);
         Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", PrefsFile);
+        Restart();
+    }
+
+    /// <summary>A new start of the program: the engine and the game's static state anew, PlayerPrefs kept.</summary>
+    protected static void Restart()
+    {
         Host.Reset();
         UnityEngine.Random.InitState(7);
         GeneralSettings.IsBlockInput = false;

@@ -1,32 +1,8 @@
 using System.Linq;
 using UnityEngine;
 
-public class MenuTests : GameTest
+public class MenuTests : MenuTest
 {
-    private MenuScene _menu;
-
-    private MenuScene Start()
-    {
-        _menu = new MenuScene().Activate();
-        return _menu;
-    }
-
-    private void Click(string name)
-    {
-        Host.Click(GameObject.Find(name));
-        Host.Frame();
-    }
-
-    private MenuScene Play()
-    {
-        Start();
-        Click("PlayButton");
-        Host.Run(6f);
-        return _menu;
-    }
-
-    private static AudioSource Source(int index) => Object.FindObjectOfType<SoundManager>().AudioSources[index];
-
     [Fact]
     public void StartPicksTheSceneRestoresCoinsPlaysTheStartMusicAndCreatesTheAdsManager()
     {
@@ -45,7 +21,7 @@ public class MenuTests : GameTest
         Assert.Equal("start screen", menu.Screen());
 
         menu.ShopManager.AddCoins(5);
-        Host.Reset();
+        Restart();
         menu = new MenuScene();
         menu.SceneHolder.IsRandomScene = true;
         menu.Activate();

@@ -147,6 +147,9 @@ namespace Game.Scripts.MonoBehaviours
         public void OpenScene(ShopItemType type)
         {
             ShopManager.Close();
+            // Close blocks input, which OpenScene(int) below would otherwise take for a click in
+            // progress and refuse.
+            GameManager.UnblockInput();
             SceneHolderItem itemType = Scenes.FirstOrDefault(x => x.Type == type);
             // An unmatched type gives a null item and index -1. OpenScene(int) then indexes Scenes
             // with -1, because only the upper bound is checked.
@@ -381,6 +384,9 @@ namespace Game.Scripts.MonoBehaviours
 
         public void OnShopButtonClick()
         {
+            CurrentScene.Character.gameObject.SetActive(false);
+            Basket.transform.parent.gameObject.SetActive(false);
+            StartSceneButton.SetActive(false);
         }
 
         public void OnCloseShop()
