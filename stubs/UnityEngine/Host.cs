@@ -43,20 +43,43 @@ namespace UnityEngine
             foreach (var handler in Handlers<IPointerClickHandler>(target)) handler.OnPointerClick(data);
         }
 
-        /// <summary>Drags the item to a world point over a few frames; drops it on dropOn, if given, before the drag ends.</summary>
-        public static void Drag(GameObject item, Vector3 to, GameObject dropOn = null, int steps = 5)
+        private static PointerEventData _drag;
+
+        /// <summary>Picks the item up: the pointer's drag starts on it.</summary>
+        public static void BeginDrag(GameObject item)
         {
-            var from = item.transform.position;
-            var data = new PointerEventData { position = ScreenPoint(from), pointerDrag = item };
-            foreach (var handler in Handlers<IBeginDragHandler>(item)) handler.OnBeginDrag(data);
+            _drag = new PointerEventData { position = ScreenPoint(item.transform.position), pointerDrag = item };
+            foreach (var handler in Handlers<IBeginDragHandler>(item)) handler.OnBeginDrag(_drag);
+        }
+
+        /// <summary>Moves the pointer with the held item to a world point, one step a frame.</summary>
+        public static void DragTo(Vector3 to, int steps = 5)
+        {
+            var item = _drag.pointerDrag;
+            var from = _drag.position;
+            var target = ScreenPoint(to);
             for (var i = 1; i <= steps; i++)
             {
-                data.position = ScreenPoint(Vector3.Lerp(from, to, (float)i / steps));
-                foreach (var handler in Handlers<IDragHandler>(item)) handler.OnDrag(data);
+                _drag.position = from + (target - from) * ((float)i / steps);
+                foreach (var handler in Handlers<IDragHandler>(item)) handler.OnDrag(_drag);
                 Engine.Frame();
             }
+        }
+
+        /// <summary>Lets the held item go: dropped on dropOn, if given, before the drag ends.</summary>
+        public static void EndDrag(GameObject dropOn = null)
+        {
+            var item = _drag.pointerDrag;
             if (dropOn != null) Drop(item, dropOn);
-            foreach (var handler in Handlers<IEndDragHandler>(item)) handler.OnEndDrag(data);
+            foreach (var handler in Handlers<IEndDragHandler>(item)) handler.OnEndDrag(_drag);
+        }
+
+        /// <summary>Drags the item to a world point and lets it go there, on dropOn if given.</summary>
+        public static void Drag(GameObject item, Vector3 to, GameObject dropOn = null)
+        {
+            BeginDrag(item);
+            DragTo(to);
+            EndDrag(dropOn);
         }
 
         /// <summary>Drops the dragged item on a target.</summary>
