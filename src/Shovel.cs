@@ -79,6 +79,8 @@ public class Shovel : MonoBehaviour
 		_isDirt = false;
 		Collider2D.enabled = false;
           
+		// Disabling does not stop the move back that OnEnable may have just started.
+		MoveScript.StopMove();
 		MoveScript.enabled = false;
 		DragBehaviour.enabled = false;
 		

@@ -43,7 +43,7 @@ public class CarrotsTests : MiniGameTest
         sowing.DragBehaviour = Draggable(seeds, DropzoneType.Seed);
         sowing.DragBehaviour.Parent = manager.SeedsHolder.transform;
         sowing.DropSeeds = Part("FallingSeeds", sowing, false);
-        sowing.AnimationCurveBehaviour = seeds.AddComponent<AnimationCurveBehaviour>();
+        sowing.AnimationCurveBehaviour = Grow(seeds);
         sowing.SceneManager = manager;
         manager.HandItem = seeds;
         manager.HandItem2 = HandItem("HoseInHand");

@@ -64,6 +64,18 @@ public abstract class MiniGameTest : MenuTest
         return item;
     }
 
+    /// <summary>Grows an item a little while it is held.</summary>
+    protected static AnimationCurveBehaviour Grow(GameObject item)
+    {
+        var grow = item.AddComponent<AnimationCurveBehaviour>();
+        grow.Type = AnimationCurveType.Scale;
+        grow.Origin = Vector3.one;
+        grow.Target = Vector3.one * 1.2f;
+        grow.Duration = 0.3f;
+        grow.IsBlockInput = false;
+        return grow;
+    }
+
     /// <summary>Sets a private [SerializeField] field, as the Inspector does.</summary>
     protected static void Set(object target, string field, object value) =>
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine.Events;
 
 namespace UnityEngine
@@ -114,6 +115,27 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// A listener on an object in the copy calls the copy; a lambda's captured objects are
+        /// pointed at the copies too, as Unity copies a persistent listener's argument.
+        /// </summary>
+        private static Delegate CopyListener(Delegate listener, Dictionary<object, object> map)
+        {
+            var target = listener.Target;
+            if (target == null) return listener;
+            if (!map.TryGetValue(target, out var copy))
+            {
+                if (!target.GetType().IsDefined(typeof(CompilerGeneratedAttribute))) return listener;
+                copy = RuntimeHelpers.GetUninitializedObject(target.GetType());
+                foreach (var field in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    var value = field.GetValue(target);
+                    field.SetValue(copy, value is Object o && map.TryGetValue(o, out var mapped) ? mapped : value);
+                }
+            }
+            return Delegate.CreateDelegate(listener.GetType(), copy, listener.Method);
+        }
+
         private static object CopyValue(object value, Dictionary<object, object> map)
         {
             switch (value)
@@ -134,12 +156,7 @@ namespace UnityEngine
                     return newList;
                 case UnityEventBase unityEvent:
                     var newEvent = (UnityEventBase)Activator.CreateInstance(unityEvent.GetType(), true);
-                    foreach (var listener in unityEvent.listeners)
-                    {
-                        newEvent.listeners.Add(listener.Target != null && map.TryGetValue(listener.Target, out var target)
-                            ? Delegate.CreateDelegate(listener.GetType(), target, listener.Method)
-                            : listener);
-                    }
+                    foreach (var listener in unityEvent.listeners) newEvent.listeners.Add(CopyListener(listener, map));
                     return newEvent;
             }
             var type = value.GetType();
