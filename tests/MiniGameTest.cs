@@ -76,6 +76,10 @@ public abstract class MiniGameTest : MenuTest
         return grow;
     }
 
+    /// <summary>The copies of a template that are in the scene now.</summary>
+    protected static List<GameObject> Copies(string template) =>
+        UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == template + "(Clone)").Select(t => t.gameObject).ToList();
+
     /// <summary>Sets a private [SerializeField] field, as the Inspector does.</summary>
     protected static void Set(object target, string field, object value) =>
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);

@@ -110,9 +110,9 @@ namespace UnityEngine
             if (component is MonoBehaviour behaviour) UpdateState(behaviour);
         }
 
-        internal static T FindObjectOfType<T>() where T : Object =>
+        internal static IEnumerable<T> FindObjectsOfType<T>() where T : Object =>
             objects.Where(o => !o.destroyed && o.activeInHierarchy)
-                .SelectMany(o => o.components.Cast<Object>().Prepend(o)).OfType<T>().FirstOrDefault();
+                .SelectMany(o => o.components.Cast<Object>().Prepend(o)).OfType<T>();
 
         internal static void SendMessage(GameObject target, string message, object value)
         {
