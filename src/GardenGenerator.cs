@@ -33,6 +33,9 @@ public class GardenGenerator : MonoBehaviour
 			var position = grid[index];
 
 			grid.Remove(position);
+
+			GameObject spawn = Instantiate(Prefab, position, Quaternion.identity, transform);
+			spawn.SetActive(true);
 		}
 	}
 

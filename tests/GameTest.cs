@@ -28,6 +28,8 @@ public abstract class GameTest : IDisposable
         Host.Reset();
         UnityEngine.Random.InitState(7);
         GeneralSettings.IsBlockInput = false;
+        GeneralSettings.ScreenDifference = 0f;
+        BorderFit.PositionX = 0f;
     }
 
     public void Dispose()
