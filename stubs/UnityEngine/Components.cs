@@ -21,7 +21,6 @@ namespace UnityEngine
     {
         public static float deltaTime => 1f / 60f;
         public static float unscaledDeltaTime => deltaTime;
-        public static float time => (float)Engine.time;
     }
 
     public static class Screen
@@ -79,7 +78,6 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public bool isPlaying { get; private set; }
-        public bool loop { get; set; }
 
         public void Play()
         {
@@ -140,9 +138,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters.Remove(name);
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public void SetInteger(string name, int value) => parameters[name] = value;
         public void Play(string stateName) => parameters["state:" + stateName] = true;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { stateTag = stateTag };
@@ -210,13 +205,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        private Vector3[] _positions = new Vector3[2];
-
-        public int positionCount
-        {
-            get => _positions.Length;
-            set => Array.Resize(ref _positions, value);
-        }
+        private readonly Vector3[] _positions = new Vector3[2];
 
         public void SetPosition(int index, Vector3 position) => _positions[index] = position;
         public Vector3 GetPosition(int index) => _positions[index];
