@@ -37,24 +37,10 @@ public class ApplesTests : MiniGameTest
         tree.Particles = Template("Dust").transform;
         manager.Tree = tree;
 
-        var shovelItem = HandItem("Shovel");
-        var shovel = shovelItem.AddComponent<Shovel>();
-        shovel.Collider2D = shovelItem.AddComponent<BoxCollider2D>();
-        shovel.Animator = shovelItem.AddComponent<Animator>();
-        shovel.DragBehaviour = Draggable(shovelItem, DropzoneType.Ignore);
-        shovel.DragBehaviour.Parent = manager.ShovelHolder;
-        shovel.DragBehaviour.OnBeginDragEvent.AddListener(() => shovel.Drag(true));
-        shovel.DragBehaviour.OnEndDragEvent.AddListener(() => shovel.Drag(false));
-        shovel.MoveScript = shovelItem.AddComponent<Move>();
-        shovel.MoveScript.MovePosition = new Vector3(-1f, -0.5f, -3f);
-        shovel.MoveScript.Speed = 5f;
-        shovel.EndMoveScript = shovelItem.AddComponent<Move>();
-        shovel.EndMoveScript.MovePosition = new Vector3(-4f, -0.5f, -3f);
-        shovel.EndMoveScript.Speed = 5f;
-        shovel.EarthHint = new GameObject[0];
+        var shovel = Shovel(manager.ShovelHolder, new Vector3(-1f, -0.5f, -3f));
         shovel.Dropzones = new() { new ShovelDropzone { Dropzone = tree.GroundDropzone.gameObject, Position = new Vector3(0.8f, -0.1f, -3f) } };
         shovel.OnDigDone.AddListener(tree.Dig);
-        manager.HandItem = shovelItem;
+        manager.HandItem = shovel.gameObject;
 
         manager.HandItem2 = HandItem("Seed");
         Draggable(manager.HandItem2, DropzoneType.Seed).Parent = manager.ShovelHolder;
@@ -69,36 +55,14 @@ public class ApplesTests : MiniGameTest
         fertilizer.DragBehaviour.OnEndDragEvent.AddListener(() => fertilizer.Drag(false));
         fertilizer.Animation = Part("Pouring", fertilizer, false);
         fertilizer.AnimationCurveBehaviour = Grow(fertilizerItem);
-        fertilizer.Move = fertilizerItem.AddComponent<Move>();
-        fertilizer.Move.MovePosition = new Vector3(-4f, 0f, -3f);
-        fertilizer.Move.Speed = 5f;
+        fertilizer.Move = Mover(fertilizerItem, new Vector3(-4f, 0f, -3f));
         manager.HandItem4 = fertilizerItem;
 
         manager.HandItem3 = HandItem("HoseInHand");
-        manager.Hose = Part<Reset>("Hose");
-        manager.Hose.IsDisableOnReset = true;
-        Draggable(manager.Hose.gameObject, DropzoneType.Ignore);
-        var hoseMove = manager.Hose.gameObject.AddComponent<Move>();
-        hoseMove.MovePosition = new Vector3(4f, 0f, -3f);
-        hoseMove.Speed = 5f;
-        var water = Collider("Water", "Water", manager.Hose);
+        manager.Hose = Hose(out var water);
 
-        manager.LadyBirds = Enumerable.Range(0, 16).Select(i =>
-        {
-            var bug = Part<Reset>("LadyBird" + i);
-            bug.transform.position = new Vector3(-3f, 0.5f, -3f);
-            bug.IsDisableOnReset = true;
-            var ladyBird = bug.gameObject.AddComponent<LadyBird>();
-            ladyBird.SceneManager = manager;
-            ladyBird.Reset = bug;
-            ladyBird.MoveScript = bug.gameObject.AddComponent<Move>();
-            ladyBird.MoveScript.IsMoveOnEnable = true;
-            ladyBird.MoveScript.IsBlockInput = false;
-            ladyBird.MoveScript.MovePosition = new Vector3(0.1f * i, 0.3f, -3f);
-            ladyBird.MoveScript.Speed = 5f;
-            bug.gameObject.AddComponent<MouseDownBehaviour>().MouseDown.AddListener(ladyBird.Return);
-            return bug;
-        }).ToArray();
+        manager.LadyBirds = Enumerable.Range(0, 16)
+            .Select(i => Flyer("LadyBird" + i, manager, new Vector3(-3f, 0.5f, -3f), new Vector3(0.1f * i, 0.3f, -3f))).ToArray();
 
         manager.Apples = Enumerable.Range(0, 3).Select(i =>
         {
@@ -120,21 +84,8 @@ public class ApplesTests : MiniGameTest
         var spade = manager.ShovelHolder.GetChild(0).GetComponent<Shovel>();
         for (var throws = 1; throws <= 3; throws++)
         {
-            Host.Run(1f);
-            Host.BeginDrag(spade.gameObject);
-            Host.DragTo(tree.ShovelDropzone.transform.position);
-            Trigger(spade, tree.ShovelDropzone.transform);
-            Host.Run(0.2f);
-            Host.SetAnimatorState(spade.Animator, "Dirt");
-            Host.Run(0.3f);
+            DigAndThrow(spade, tree.ShovelDropzone.transform, tree.GroundDropzone);
             Assert.False(tree.TreeEarth[throws - 1].activeSelf);
-            Host.DragTo(tree.GroundDropzone.transform.position);
-            Trigger(spade, tree.GroundDropzone);
-            Host.Run(0.6f);
-            Host.EndDrag();
-            Host.SetAnimatorState(spade.Animator, "Idle");
-            Assert.False(spade.gameObject.activeSelf);
-            Host.Run(3.1f);
             Assert.True(tree.Earth[throws - 1].activeSelf);
         }
 
@@ -165,13 +116,7 @@ public class ApplesTests : MiniGameTest
         Host.Run(1.5f);
         Assert.Equal(new Vector3(-4f, 0f, -3f), bag.transform.position);
         Assert.True(manager.Hose.gameObject.activeSelf);
-        Host.BeginDrag(manager.Hose.gameObject);
-        Host.DragTo(tree.transform.position);
-        Trigger(tree, water);
-        Host.Run(1f);
-        Host.SetAnimatorState(tree.TreeAnimator, "Finish");
-        Host.Run(0.1f);
-        Host.EndDrag();
+        WaterEach(manager.Hose.gameObject, water, new[] { tree }, t => t.TreeAnimator, "Finish");
 
         Assert.Equal(StageType.Stage5, Stages.Current);
         Assert.Equal(2, manager.LadyBirds.Count(b => b.gameObject.activeSelf));

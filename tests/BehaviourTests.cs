@@ -14,15 +14,6 @@ public class BehaviourTests : GameTest
         protected override void OnStageChange(StageType stage) { }
     }
 
-    private static Camera MainCamera()
-    {
-        var camera = New<Camera>("Main Camera");
-        camera.tag = "MainCamera";
-        camera.orthographicSize = 1f;
-        camera.transform.position = new Vector3(0f, 0f, -10f);
-        return camera;
-    }
-
     private static DragBehaviour Item(string name, DropzoneType type)
     {
         var item = New<BoxCollider2D>(name).gameObject.AddComponent<DragBehaviour>();

@@ -47,13 +47,7 @@ public class CarrotsTests : MiniGameTest
         sowing.SceneManager = manager;
         manager.HandItem = seeds;
         manager.HandItem2 = HandItem("HoseInHand");
-        manager.Hose = Part<Reset>("Hose");
-        manager.Hose.IsDisableOnReset = true;
-        Draggable(manager.Hose.gameObject, DropzoneType.Ignore);
-        var hoseMove = manager.Hose.gameObject.AddComponent<Move>();
-        hoseMove.MovePosition = new Vector3(4f, 0f, -3f);
-        hoseMove.Speed = 5f;
-        var water = Collider("Water", "Water", manager.Hose);
+        manager.Hose = Hose(out var water);
 
         Enter();
         Assert.True(manager.ProgressBar.gameObject.activeSelf);
@@ -91,18 +85,8 @@ public class CarrotsTests : MiniGameTest
         Assert.Equal(StageType.Stage3, Stages.Current);
         Host.Run(1.5f);
         Assert.True(manager.Hose.gameObject.activeSelf);
-        Host.BeginDrag(manager.Hose.gameObject);
-        foreach (var hole in manager.Holes)
-        {
-            Host.DragTo(hole.transform.position);
-            Trigger(hole, water);
-            Assert.True(hole.EarthAnimator.enabled);
-            Host.Run(0.5f);
-            Trigger(hole, water, "OnTriggerExit2D");
-            Host.SetAnimatorState(hole.EarthAnimator, "Idle");
-            Host.Frame();
-        }
-        Host.EndDrag();
+        WaterEach(manager.Hose.gameObject, water, manager.Holes, h => h.EarthAnimator, "Idle");
+        Assert.All(manager.Holes, h => Assert.True(h.EarthAnimator.enabled));
 
         Assert.Equal(StageType.Stage4, Stages.Current);
         Host.Run(2f);

@@ -38,6 +38,16 @@ public abstract class GameTest : IDisposable
         File.Delete(PrefsFile);
     }
 
+    /// <summary>The main camera as the scenes have it: orthographic, the screen two units high.</summary>
+    protected static Camera MainCamera()
+    {
+        var camera = New<Camera>("Main Camera");
+        camera.tag = "MainCamera";
+        camera.orthographicSize = 1f;
+        camera.transform.position = new Vector3(0f, 0f, -10f);
+        return camera;
+    }
+
     /// <summary>A new object with the component, under the parent when one is given.</summary>
     protected static T New<T>(string name, Component parent = null) where T : Component
     {

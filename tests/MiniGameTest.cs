@@ -127,6 +127,94 @@ public abstract class MiniGameTest : MenuTest
         return drag;
     }
 
+    /// <summary>A Move to a point at a brisk speed.</summary>
+    protected static Move Mover(GameObject item, Vector3 to)
+    {
+        var move = item.AddComponent<Move>();
+        move.MovePosition = to;
+        move.Speed = 5f;
+        return move;
+    }
+
+    /// <summary>The hose that the hand leaves: dragged over what it waters, then sent off.</summary>
+    protected Reset Hose(out Collider2D water)
+    {
+        var hose = Part<Reset>("Hose");
+        hose.IsDisableOnReset = true;
+        Draggable(hose.gameObject, DropzoneType.Ignore);
+        Mover(hose.gameObject, new Vector3(4f, 0f, -3f));
+        water = Collider("Water", "Water", hose);
+        return hose;
+    }
+
+    /// <summary>Holds the water over each target until its animator is in the tagged state.</summary>
+    protected static void WaterEach<T>(GameObject hose, Collider2D water, IEnumerable<T> targets, Func<T, Animator> animator, string state) where T : Component
+    {
+        Host.BeginDrag(hose);
+        foreach (var target in targets)
+        {
+            Host.DragTo(target.transform.position);
+            Trigger(target, water);
+            Host.Run(0.5f);
+            Host.SetAnimatorState(animator(target), state);
+            Host.Run(0.6f);
+            Trigger(target, water, "OnTriggerExit2D");
+        }
+        Host.EndDrag();
+    }
+
+    /// <summary>A pest that flies in when it shows and is sent back by a click (LadyBird).</summary>
+    protected Reset Flyer(string name, BaseSceneManager manager, Vector3 from, Vector3 to)
+    {
+        var pest = Part<Reset>(name);
+        pest.transform.position = from;
+        pest.IsDisableOnReset = true;
+        var flight = pest.gameObject.AddComponent<LadyBird>();
+        flight.SceneManager = manager;
+        flight.Reset = pest;
+        flight.MoveScript = Mover(pest.gameObject, to);
+        flight.MoveScript.IsMoveOnEnable = true;
+        flight.MoveScript.IsBlockInput = false;
+        pest.gameObject.AddComponent<MouseDownBehaviour>().MouseDown.AddListener(flight.Return);
+        return pest;
+    }
+
+    /// <summary>The shovel that the hand brings: it digs while held over a hole and throws over an earth pile.</summary>
+    protected Shovel Shovel(Transform dropParent, Vector3 rest)
+    {
+        var item = HandItem("Shovel");
+        var shovel = item.AddComponent<Shovel>();
+        shovel.Collider2D = item.AddComponent<BoxCollider2D>();
+        shovel.Animator = item.AddComponent<Animator>();
+        shovel.DragBehaviour = Draggable(item, DropzoneType.Ignore);
+        shovel.DragBehaviour.Parent = dropParent;
+        shovel.DragBehaviour.OnBeginDragEvent.AddListener(() => shovel.Drag(true));
+        shovel.DragBehaviour.OnEndDragEvent.AddListener(() => shovel.Drag(false));
+        shovel.MoveScript = Mover(item, rest);
+        shovel.EndMoveScript = Mover(item, new Vector3(-4f, rest.y, rest.z));
+        shovel.EarthHint = new GameObject[0];
+        return shovel;
+    }
+
+    /// <summary>Digs the hole until the shovel is full of dirt, throws it on the pile and waits for the throw.</summary>
+    protected static void DigAndThrow(Shovel shovel, Component hole, Component pile)
+    {
+        Host.Run(1f);
+        Host.BeginDrag(shovel.gameObject);
+        Host.DragTo(hole.transform.position);
+        Trigger(shovel, hole);
+        Host.Run(0.2f);
+        Host.SetAnimatorState(shovel.Animator, "Dirt");
+        Host.Run(0.3f);
+        Host.DragTo(pile.transform.position);
+        Trigger(shovel, pile);
+        Host.Run(0.6f);
+        Host.EndDrag();
+        Host.SetAnimatorState(shovel.Animator, "Idle");
+        Assert.False(shovel.gameObject.activeSelf);
+        Host.Run(3.1f);
+    }
+
     /// <summary>The basket that comes for the harvest and leaves with it at the level's end.</summary>
     protected Basket Basket(BaseSceneManager manager, int slots)
     {

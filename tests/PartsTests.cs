@@ -4,15 +4,6 @@ using UnityEngine;
 /// <summary>The parts that a scene is offered on their own.</summary>
 public class PartsTests : GameTest
 {
-    private static Camera MainCamera()
-    {
-        var camera = New<Camera>("Main Camera");
-        camera.tag = "MainCamera";
-        camera.orthographicSize = 1f;
-        camera.transform.position = new Vector3(0f, 0f, -10f);
-        return camera;
-    }
-
     [Fact]
     public void TheAdsTestScreenCallsEachButtonsFeatureAndHearsTheReward()
     {

@@ -53,30 +53,10 @@ public class SunflowersTests : MiniGameTest
         }).ToList();
         manager.Tractor = tractor;
 
-        manager.Hose = Part<Reset>("Hose");
-        manager.Hose.IsDisableOnReset = true;
-        Draggable(manager.Hose.gameObject, DropzoneType.Ignore);
-        var hoseMove = manager.Hose.gameObject.AddComponent<Move>();
-        hoseMove.MovePosition = new Vector3(4f, 0f, -3f);
-        hoseMove.Speed = 5f;
-        var water = Collider("Water", "Water", manager.Hose);
+        manager.Hose = Hose(out var water);
 
-        manager.Crows = Enumerable.Range(0, 6).Select(i =>
-        {
-            var crow = Part<Reset>("Crow" + i);
-            crow.transform.position = new Vector3(3f, 1f, -3f);
-            crow.IsDisableOnReset = true;
-            var flight = crow.gameObject.AddComponent<LadyBird>();
-            flight.SceneManager = manager;
-            flight.Reset = crow;
-            flight.MoveScript = crow.gameObject.AddComponent<Move>();
-            flight.MoveScript.IsMoveOnEnable = true;
-            flight.MoveScript.IsBlockInput = false;
-            flight.MoveScript.MovePosition = new Vector3(-1.5f + 0.5f * i, -0.3f, -3f);
-            flight.MoveScript.Speed = 5f;
-            crow.gameObject.AddComponent<MouseDownBehaviour>().MouseDown.AddListener(flight.Return);
-            return crow;
-        }).ToList();
+        manager.Crows = Enumerable.Range(0, 6)
+            .Select(i => Flyer("Crow" + i, manager, new Vector3(3f, 1f, -3f), new Vector3(-1.5f + 0.5f * i, -0.3f, -3f))).ToList();
 
         Enter();
         Assert.True(tractor.gameObject.activeSelf);
@@ -95,17 +75,7 @@ public class SunflowersTests : MiniGameTest
         Assert.Equal(StageType.Stage2, Stages.Current);
         Host.Run(1.5f);
         Assert.True(manager.Hose.gameObject.activeSelf);
-        Host.BeginDrag(manager.Hose.gameObject);
-        foreach (var hole in manager.Holes)
-        {
-            Host.DragTo(hole.transform.position);
-            Trigger(hole, water);
-            Host.Run(0.5f);
-            Host.SetAnimatorState(hole.SunflowerAnimator, "Finish");
-            Host.Run(0.5f);
-            Trigger(hole, water, "OnTriggerExit2D");
-        }
-        Host.EndDrag();
+        WaterEach(manager.Hose.gameObject, water, manager.Holes, h => h.SunflowerAnimator, "Finish");
 
         Assert.Equal(StageType.Stage3, Stages.Current);
         Assert.True(manager.ProgressBar.gameObject.activeSelf);

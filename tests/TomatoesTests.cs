@@ -42,28 +42,16 @@ public class TomatoesTests : MiniGameTest
             return hole;
         }).ToArray();
 
-        var shovelItem = HandItem("Shovel");
-        var shovel = shovelItem.AddComponent<Shovel>();
-        shovel.Collider2D = shovelItem.AddComponent<BoxCollider2D>();
-        shovel.Animator = shovelItem.AddComponent<Animator>();
-        shovel.DragBehaviour = Draggable(shovelItem, DropzoneType.Ignore);
-        shovel.DragBehaviour.Parent = manager.TrashHolder;
-        shovel.DragBehaviour.OnBeginDragEvent.AddListener(() => shovel.Drag(true));
-        shovel.DragBehaviour.OnEndDragEvent.AddListener(() => shovel.Drag(false));
-        shovel.MoveScript = shovelItem.AddComponent<Move>();
-        shovel.MoveScript.MovePosition = new Vector3(-2f, 0f, -3f);
-        shovel.MoveScript.Speed = 5f;
-        shovel.EndMoveScript = shovelItem.AddComponent<Move>();
-        shovel.EarthHint = new GameObject[0];
+        var shovel = Shovel(manager.TrashHolder, new Vector3(-2f, 0f, -3f));
         shovel.Dropzones = manager.Holes.Select(h => new ShovelDropzone { Dropzone = h.GroundDropzone.gameObject, Position = h.GroundDropzone.transform.position }).ToList();
         foreach (var hole in manager.Holes) shovel.OnDigDoneWithGameObject.AddListener(hole.OnDig);
-        manager.HandItem = shovelItem;
+        manager.HandItem = shovel.gameObject;
 
         manager.HandItem2 = HandItem("Seed");
         Draggable(manager.HandItem2, DropzoneType.Seed).Parent = manager.TrashHolder;
         manager.HandItem3 = HandItem("WateringCan");
         Draggable(manager.HandItem3, DropzoneType.Ignore).Parent = manager.TrashHolder;
-        var water = Collider("Water", "Water", manager.HandItem3.transform);
+        Collider("Water", "Water", manager.HandItem3.transform);
 
         manager.Jar = Part<Reset>("Jar");
         manager.Jar.transform.position = new Vector3(-4f, -0.6f, -3.35f);
@@ -97,20 +85,8 @@ public class TomatoesTests : MiniGameTest
         var spade = manager.TrashHolder.GetComponentInChildren<Shovel>();
         foreach (var hole in manager.Holes)
         {
-            Host.Run(1f);
-            Host.BeginDrag(spade.gameObject);
-            Host.DragTo(hole.transform.position);
-            Trigger(spade, hole);
-            Host.Run(0.2f);
-            Host.SetAnimatorState(spade.Animator, "Dirt");
-            Host.Run(0.3f);
+            DigAndThrow(spade, hole, hole.GroundDropzone);
             Assert.False(hole.HoleEarthHolder.activeSelf);
-            Host.DragTo(hole.GroundDropzone.transform.position);
-            Trigger(spade, hole.GroundDropzone);
-            Host.Run(0.6f);
-            Host.EndDrag();
-            Host.SetAnimatorState(spade.Animator, "Idle");
-            Host.Run(3.1f);
             Assert.True(hole.Earth[0].activeSelf);
         }
         Host.Run(3f);
@@ -131,17 +107,7 @@ public class TomatoesTests : MiniGameTest
         HandAnimationEnds(manager.Hand);
         Host.Run(1f);
         var can = manager.TrashHolder.GetComponentsInChildren<DragBehaviour>().Single(d => d.name.StartsWith("WateringCan"));
-        Host.BeginDrag(can.gameObject);
-        foreach (var hole in manager.Holes)
-        {
-            Host.DragTo(hole.transform.position);
-            Trigger(hole, can.transform.GetChild(0));
-            Host.Run(0.5f);
-            Host.SetAnimatorState(hole.BushAnimator, "Finish");
-            Host.Run(0.1f);
-            Trigger(hole, can.transform.GetChild(0), "OnTriggerExit2D");
-        }
-        Host.EndDrag();
+        WaterEach(can.gameObject, can.transform.GetChild(0).GetComponent<Collider2D>(), manager.Holes, h => h.BushAnimator, "Finish");
 
         Assert.Equal(StageType.Stage4, Stages.Current);
         Host.Run(2f);
