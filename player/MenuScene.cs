@@ -207,7 +207,10 @@ public class MenuScene
     /// <summary>The farm's decorations, each with its variants, its store-mode icon and line, and sparkle anchors.</summary>
     private void Farm(Transform mainScene)
     {
-        FarmManager.ParticlePrefab = Add<ParticleSystem>("Sparkles", Prefabs).transform;
+        // A prefab asset that the code copies without activating: active itself, under an inactive holder.
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        FarmManager.ParticlePrefab = Add<ParticleSystem>("Sparkles", prefabs.transform).transform;
         FarmManager.FarmItems = Decorations.Values.Select((type, i) =>
         {
             var renderer = Add<SpriteRenderer>("Farm" + type, mainScene);
@@ -226,21 +229,6 @@ public class MenuScene
                 IconSpriteRenderer = icon
             };
         }).ToList();
-    }
-
-    /// <summary>
-    /// Holds the prefab assets that the code copies: inactive, so they stay out of the scene, while
-    /// each one is active itself, as an asset is, and so are its copies.
-    /// </summary>
-    public Transform Prefabs => _prefabs ??= Prefabs_();
-
-    private Transform _prefabs;
-
-    private Transform Prefabs_()
-    {
-        var holder = new GameObject("Prefabs");
-        holder.SetActive(false);
-        return holder.transform;
     }
 
     /// <summary>Activates the scene as Unity does once it is loaded, and runs its first frame.</summary>

@@ -182,21 +182,17 @@ public class BehaviourTests : GameTest
     [Fact]
     public void TheHandHandsOutACopyOfItsItemAndTakesAnItemBack()
     {
-        var hand = new GameObject("Hand");
-        hand.SetActive(false);
-        hand.AddComponent<Animation>();
-        var animation = hand.AddComponent<AnimationBehaviour>();
-        animation.Animations = new[] { new AnimationClip { name = "HandIn" }, new AnimationClip { name = "HandOut" } };
-        var controller = hand.AddComponent<HandController>();
-        controller.ItemPosition = New<Transform>("ItemPosition", controller);
+        var holder = new GameObject("Holder");
+        holder.SetActive(false);
+        var controller = Hand(holder.transform);
+        var hand = controller.gameObject;
         controller.ItemPosition.localPosition = new Vector3(0f, -0.2f, 0f);
-        typeof(HandController).GetField("_transform", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(controller, hand.transform);
-        typeof(HandController).GetField("_animationBehaviour", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(controller, animation);
         var template = New<SpriteRenderer>("Watering can");
         template.sprite = new Sprite { name = "Can" };
         template.gameObject.AddComponent<MouseDownBehaviour>();
         template.gameObject.AddComponent<Move>().Speed = 5f;
         template.gameObject.SetActive(false);
+        holder.SetActive(true);
         hand.SetActive(true);
 
         var copy = controller.SetItem(template.gameObject, new Vector3(0.1f, 0f, 0f), false);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -46,6 +47,25 @@ public abstract class GameTest : IDisposable
         camera.orthographicSize = 1f;
         camera.transform.position = new Vector3(0f, 0f, -10f);
         return camera;
+    }
+
+    /// <summary>Sets a private [SerializeField] field, as the Inspector does.</summary>
+    protected static void Set(object target, string field, object value) =>
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+
+    /// <summary>The helper hand under an inactive parent: it shows and hides through its two clips, and stays inactive.</summary>
+    protected static HandController Hand(Component parent)
+    {
+        var animation = New<AnimationBehaviour>("Hand", parent);
+        animation.gameObject.AddComponent<Animation>();
+        animation.Animations = new[] { new AnimationClip { name = "HandIn" }, new AnimationClip { name = "HandOut" } };
+        var hand = animation.gameObject.AddComponent<HandController>();
+        hand.ItemPosition = New<Transform>("ItemPosition", hand);
+        Set(hand, "_transform", hand.transform);
+        Set(hand, "_spriteRenderer", hand.gameObject.AddComponent<SpriteRenderer>());
+        Set(hand, "_animationBehaviour", animation);
+        hand.gameObject.SetActive(false);
+        return hand;
     }
 
     /// <summary>A new object with the component, under the parent when one is given.</summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -80,10 +79,6 @@ public abstract class MiniGameTest : MenuTest
     protected static List<GameObject> Copies(string template) =>
         UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == template + "(Clone)").Select(t => t.gameObject).ToList();
 
-    /// <summary>Sets a private [SerializeField] field, as the Inspector does.</summary>
-    protected static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-
     protected static void Trigger(Component target, Component other, string message = "OnTriggerEnter2D") =>
         target.gameObject.SendMessage(message, other.GetComponent<Collider2D>());
 
@@ -95,20 +90,7 @@ public abstract class MiniGameTest : MenuTest
         return bar;
     }
 
-    /// <summary>The helper hand: shows and hides through its two clips.</summary>
-    protected HandController Hand(Sprite skin = null)
-    {
-        var animation = Part<AnimationBehaviour>("Hand");
-        animation.gameObject.AddComponent<Animation>();
-        animation.Animations = new[] { new AnimationClip { name = "HandIn" }, new AnimationClip { name = "HandOut" } };
-        var hand = animation.gameObject.AddComponent<HandController>();
-        hand.ItemPosition = Part<Transform>("ItemPosition", hand);
-        Set(hand, "_transform", hand.transform);
-        Set(hand, "_spriteRenderer", hand.gameObject.AddComponent<SpriteRenderer>());
-        Set(hand, "_animationBehaviour", animation);
-        hand.gameObject.SetActive(false);
-        return hand;
-    }
+    protected HandController Hand() => Hand(Scene.transform);
 
     /// <summary>The host says the hand's animation has stopped playing.</summary>
     protected static void HandAnimationEnds(HandController hand)

@@ -127,9 +127,6 @@ public class PartsTests : GameTest
         Assert.Equal(edge + 0.25f, leftAuto.transform.position.x, 4);
     }
 
-    private static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-
     [Fact]
     public void TheCameraGlidesAtItsSpeedAndRunsTheActionOnArrival()
     {
