@@ -30,13 +30,13 @@ public class Dropzone : MonoBehaviour, IDropHandler
     /// </summary>
     public void Reset()
     {
-        DragItem = null;
-        _currentDropCount = 0;
-
         if (DestroyDragItemOnReset)
         {
             DestroyDragItem();
         }
+
+        DragItem = null;
+        _currentDropCount = 0;
     }
 
     private void Awake()
@@ -94,7 +94,7 @@ public class Dropzone : MonoBehaviour, IDropHandler
         {
             if (UseLocalPosition)
             {
-                DragItem.Transform.position = _transform.position += DropPosition;
+                DragItem.Transform.position = _transform.position + DropPosition;
             }
             else
             {

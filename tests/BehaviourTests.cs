@@ -101,7 +101,9 @@ public class BehaviourTests : GameTest
         zone.MaxDropCount = 1;
         zone.DropPosition = new Vector3(0.5f, 0.5f, -1f);
         var all = New<Dropzone>("AllZone");
-        all.UseDropPosition = false;
+        all.transform.position = new Vector3(1f, 0f, 0f);
+        all.UseLocalPosition = true;
+        all.DropPosition = new Vector3(0.5f, 0.5f, -1f);
         var drops = new List<string>();
         zone.OnDropEvent.AddListener(() => drops.Add("seed zone"));
         all.OnDropEvent.AddListener(() => drops.Add("all zone"));
@@ -138,8 +140,13 @@ public class BehaviourTests : GameTest
 
         Assert.Equal(new[] { "seed zone", "all zone" }, drops);
         Assert.Equal(new[] { "Carrot refused", "Seed taken", "OtherSeed refused", "Carrot taken", "Shovel refused" }, told);
+        Assert.Equal(new Vector3(1.5f, 0.5f, -1f), carrot.transform.position);
+        Assert.Equal(new Vector3(1f, 0f, 0f), all.transform.position);
+        zone.DestroyDragItemOnReset = true;
         zone.Reset();
         Assert.Null(zone.DragItem);
+        Host.Frame();
+        Assert.True(seed == null);
     }
 
     [Fact]
@@ -177,6 +184,42 @@ public class BehaviourTests : GameTest
         Assert.True(new Vector3(0f, 0f, -1f) == item.transform.position, item.transform.position.ToString());
         Assert.False(GeneralSettings.IsBlockInput);
         Assert.Equal(new[] { "begin", "end" }, events);
+    }
+
+    [Fact]
+    public void ADragCutShortByABlockOrADisableEndsAndLeavesInputAsItWas()
+    {
+        MainCamera();
+        var item = Item("Item", DropzoneType.Seed);
+        item.transform.position = new Vector3(0f, 0f, -1f);
+        var collider = item.GetComponent<Collider2D>();
+        var ends = 0;
+        item.OnEndDragEvent.AddListener(() => ends++);
+        Host.Frame();
+
+        // Let go while input is blocked: the drag ends where the item is, with no return.
+        Host.BeginDrag(item.gameObject);
+        Host.DragTo(new Vector3(0.5f, 0f, 0f));
+        GeneralSettings.IsBlockInput = true;
+        Host.EndDrag();
+        GeneralSettings.IsBlockInput = false;
+        Assert.False(item.IsDragStarted);
+        Assert.True(collider.enabled);
+        Host.Run(0.5f);
+        Assert.True(new Vector3(0.5f, 0f, -1f) == item.transform.position, item.transform.position.ToString());
+
+        // Disabled mid-drag: its collider is back on for the next drag.
+        Host.BeginDrag(item.gameObject);
+        item.gameObject.SetActive(false);
+        item.gameObject.SetActive(true);
+        Assert.True(collider.enabled);
+        Assert.Equal(2, ends);
+
+        // Disabled while going back after a failed drop: input is free again.
+        Host.Drag(item.gameObject, new Vector3(-0.5f, 0.3f, 0f));
+        Assert.True(GeneralSettings.IsBlockInput);
+        item.gameObject.SetActive(false);
+        Assert.False(GeneralSettings.IsBlockInput);
     }
 
     [Fact]

@@ -43,6 +43,7 @@ namespace Game.Scripts.MonoBehaviours
         private Collider2D _collider2D;
         private Vector3 _dragPosition;
         private bool _isSuccessfullDrop;
+        private bool _isReturn;
 
 
         public bool IsDragStarted = false;
@@ -57,26 +58,35 @@ namespace Game.Scripts.MonoBehaviours
         }
 
         /// <summary>
-        /// When an object is disabled mid-drag, listeners still get the end event, and the drag
-        /// state is reset.
+        /// When an object is disabled mid-drag, its collider comes back on, listeners still get the
+        /// end event, and the drag state is reset. A return cut short still frees input.
         /// </summary>
         private void OnDisable()
         {
             StopAllCoroutines();
-            OnEndDragEvent.Invoke();
+            if (_isReturn)
+            {
+                _isReturn = false;
+                GameManager.UnblockInput();
+            }
+
+            if (IsDragStarted)
+            {
+                _collider2D.enabled = true;
+                OnEndDragEvent.Invoke();
+            }
             IsDragStarted = false;
         }
 
         public void OnDrag(PointerEventData eventData)
         {
             
-            // If input becomes blocked during a drag, the drag is ended. After that, OnEndDrag
-            // returns early while input is still blocked, so IsDragStarted stays true and the move
-            // below still runs.
+            // If input becomes blocked during a drag, the drag is ended and the object stays put.
             if (GeneralSettings.IsBlockInput || !IsDragStarted)
             {
                 if (!IsDragStarted) return;
                 OnEndDrag(eventData);
+                return;
             }
             
             if (BlockDrag)
@@ -145,11 +155,6 @@ namespace Game.Scripts.MonoBehaviours
 
         public void OnEndDrag(PointerEventData eventData)
         {
-            if (GeneralSettings.IsBlockInput)
-            {
-                return;
-            }
-
             if (!IsDragStarted)
             {
                 return;
@@ -157,7 +162,9 @@ namespace Game.Scripts.MonoBehaviours
             
             IsDragStarted = false;
             // Input stays blocked until MoveToPosition reaches the start position and unblocks it.
-            if (!_isSuccessfullDrop && IsReturnOnFail)
+            // While input is already blocked the object stays where it was let go, since the
+            // return would lift that block.
+            if (!_isSuccessfullDrop && IsReturnOnFail && !GeneralSettings.IsBlockInput)
             {
                 GameManager.BlockInput();
                 Return();
@@ -199,6 +206,7 @@ namespace Game.Scripts.MonoBehaviours
 
         public void Return()
         {
+            _isReturn = true;
             StartCoroutine(MoveToPosition(_dragPosition));
         }
 
@@ -213,6 +221,7 @@ namespace Game.Scripts.MonoBehaviours
             if (Vector3.Distance(currentPosition, destination) < 0.1f)
             {
                 Transform.position = destination;
+                _isReturn = false;
                 GameManager.UnblockInput();
                 yield break;
             }
