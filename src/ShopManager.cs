@@ -39,6 +39,7 @@ public class ShopManager : MonoBehaviour
 
     public AnimationCurveBehaviour BuyCoinsScreen;
     private bool _isBuyCoinsScreenOpen = false;
+    private Coroutine _moveCoroutine;
 
     private void Awake()
     {
@@ -437,7 +438,7 @@ public class ShopManager : MonoBehaviour
 
     /// <summary>
     /// Clamps _currentContentIndex to the valid page range and scrolls the container to that page's
-    /// offset.
+    /// offset, in place of a scroll still running.
     /// </summary>
     private void MoveByIndex(int index)
     {
@@ -451,7 +452,12 @@ public class ShopManager : MonoBehaviour
             _currentContentIndex = Contents.Count - 1;
         }
 
-        StartCoroutine(MoveToPosition(new Vector3(-1 * _contentOffset * _currentContentIndex, Container.localPosition.y, Container.localPosition.z)));
+        if (_moveCoroutine != null)
+        {
+            StopCoroutine(_moveCoroutine);
+        }
+
+        _moveCoroutine = StartCoroutine(MoveToPosition(new Vector3(-1 * _contentOffset * _currentContentIndex, Container.localPosition.y, Container.localPosition.z)));
     }
 
     /// <summary>

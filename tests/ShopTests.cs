@@ -73,6 +73,15 @@ public class ShopTests : MenuTest
         Click("ShopLeft");
         Host.Run(1f);
         Assert.Equal(0f, shop.Container.localPosition.x, 3);
+        // Right then left at once: the later scroll replaces the earlier one.
+        Click("ShopRight");
+        Click("ShopLeft");
+        Host.Run(1f);
+        Click("ShopRight");
+        Host.Run(1f);
+        Assert.Equal(-2.5f, shop.Container.localPosition.x, 3);
+        Click("ShopLeft");
+        Host.Run(1f);
 
         var container = shop.Container.gameObject;
         Host.Drag(container, container.transform.position + new Vector3(-4.2f, 0f, 0f));
@@ -98,6 +107,17 @@ public class ShopTests : MenuTest
 
         Assert.Equal("Apple", Menu.Screen());
         Assert.Equal(ShopItemType.Apple, Menu.SceneHolder.CurrentScene.Type);
+    }
+
+    [Fact]
+    public void AProductWithoutItsSceneIsLoggedAndLeavesInputFree()
+    {
+        OpenShop("ProductsTab", 10);
+        Menu.SceneHolder.Scenes.RemoveAll(s => s.Type == ShopItemType.Wool);
+        Click("BuyWool");
+        Host.Run(3f);
+        Assert.Contains("Scene with -1 index not exist", Log.ToString());
+        Assert.False(GeneralSettings.IsBlockInput);
     }
 
     [Fact]

@@ -170,6 +170,12 @@ namespace UnityEngine
 
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.done = true;
+            Engine.coroutines.Remove(routine);
+        }
+
         public static void print(object message) => Debug.Log(message);
     }
 }

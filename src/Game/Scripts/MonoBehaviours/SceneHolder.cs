@@ -151,8 +151,7 @@ namespace Game.Scripts.MonoBehaviours
             // progress and refuse.
             GameManager.UnblockInput();
             SceneHolderItem itemType = Scenes.FirstOrDefault(x => x.Type == type);
-            // An unmatched type gives a null item and index -1. OpenScene(int) then indexes Scenes
-            // with -1, because only the upper bound is checked.
+            // An unmatched type gives a null item and index -1, which OpenScene(int) logs and skips.
             int index = Scenes.IndexOf(itemType);
 
             _currentIndex = index;
@@ -283,9 +282,9 @@ namespace Game.Scripts.MonoBehaviours
 
                 CameraManager.SetSceneCamera();
 
-                // An index past the end is logged and skipped. Input is still released by the end
-                // callback.
-                if (index >= Scenes.Count)
+                // An index outside the list is logged and skipped. Input is still released by the
+                // end callback.
+                if (index < 0 || index >= Scenes.Count)
                 {
                     Debug.LogError($"Scene with {index} index not exist");
                     return;
