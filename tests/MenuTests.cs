@@ -144,6 +144,9 @@ public class MenuTests : MenuTest
         game.StopRepeatSound();
         Assert.Null(menu.SoundManager.RepeatAudioSource.clip);
         Assert.False(menu.SoundManager.RepeatAudioSource.isPlaying);
+        game.PlaySound(SoundType.UI, "OpenMenuSound", -1);
+        game.StopSound(SoundType.UI, -1);
+        Assert.False(menu.SoundManager.RepeatAudioSource.isPlaying);
         game.PlaySound(SoundType.Random, string.Empty);
         Assert.StartsWith("FarmMusic", menu.SoundManager.BackgroundAudio.clip.name);
 

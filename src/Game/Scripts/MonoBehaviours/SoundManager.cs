@@ -87,9 +87,9 @@ namespace Game.Scripts.MonoBehaviours
         {
             switch (type)
             {
-                // UI sounds never use the repeat source, so -1 here would be out of range.
+                // -1 stops the repeat source, as Play sends it there.
                 case SoundType.UI:
-                    var source = AudioSources[sourceIndex];
+                    var source = sourceIndex == -1 ? RepeatAudioSource : AudioSources[sourceIndex];
                     source.Stop();
                     // Clearing the clip lets a later Play start fresh.
                     source.clip = null;
