@@ -68,6 +68,13 @@ public class SeedBehaviour : MonoBehaviour
 			SeedItems.Add(item);
 		}
 
+		// A bed that is already sown is not sown again.
+		if (item.Time >= SeedDropTime)
+		{
+			_isSeedActive = false;
+			return;
+		}
+
 		_currentSeedItem = dropzone.gameObject;
 		StartCoroutine(_ActivateSeeds(dropzone, item));
 	}
@@ -78,7 +85,6 @@ public class SeedBehaviour : MonoBehaviour
 		DropSeeds.gameObject.SetActive(true);
         Singleton<GameManager>.Instance.PlayFarmSound("SeedsSoundLong");
 
-        // A bed that already reached SeedDropTime skips the loop and completes at once.
         while (item.Time < SeedDropTime)
 		{
 			item.Time += Time.deltaTime;
@@ -133,8 +139,8 @@ public class SeedBehaviour : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Restarts sowing when the bag stays over a bed after a run finishes or was cancelled, without
-	/// needing to exit and re-enter.
+	/// Restarts sowing when the bag stays over a bed not yet sown after a run finishes or was
+	/// cancelled, without needing to exit and re-enter.
 	/// </summary>
 	private void OnTriggerStay2D(Collider2D collision)
 	{

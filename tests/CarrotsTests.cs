@@ -75,9 +75,12 @@ public class CarrotsTests : MiniGameTest
         Host.BeginDrag(bag);
         foreach (var hole in manager.Holes)
         {
+            Assert.Equal(StageType.Stage2, Stages.Current);
             Host.DragTo(hole.transform.position);
             Trigger(bag.transform, hole.SeedsDropzone.transform);
             Host.Run(1.1f);
+            // Held on over a sown bed, the bag sows it no more.
+            Trigger(bag.transform, hole.SeedsDropzone.transform, "OnTriggerStay2D");
             Trigger(bag.transform, hole.SeedsDropzone.transform, "OnTriggerExit2D");
         }
         Host.EndDrag();
