@@ -50,18 +50,19 @@ public class MakeWool : Reset, IDragHandler
 
     public override void ResetToDefault()
     {
-        // Only clones spawned here are destroyed; the list itself is never cleared, so it keeps
-        // references to destroyed objects across resets.
+        // Only clones spawned here are destroyed.
         foreach (var obj in _destroyObjects)
         {
             Destroy(obj);
         }
+        _destroyObjects.Clear();
         // Working copies are consumed front to back, while the serialized arrays stay intact for
         // the next reset.
         _currentGroundWools = GroundWools.ToList();
         __currentWoolPoints = WoolPoints.ToList();
         __currentRotateCount = 0;
         _rotationTime = 0;
+        _isRotate = false;
         _lastDragPosition = Vector3.zero;
         _currentDragPosition = Vector3.zero;
         base.ResetToDefault();
@@ -85,8 +86,8 @@ public class MakeWool : Reset, IDragHandler
         _lastDragPosition = _currentDragPosition;
         _currentDragPosition = point;
 
-        // _isRotate stops a second Rotate chain while one is running; it is cleared only when a
-        // spin reaches MaxRotateTime.
+        // _isRotate stops a second Rotate chain while one is running; it is cleared when a spin
+        // reaches MaxRotateTime or the wheel is reset.
         if (IsPositionChanged && !_isRotate)
         {
             _rotationTime = 0;

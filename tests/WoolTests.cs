@@ -117,4 +117,32 @@ public class WoolTests : MiniGameTest
         IntoBasket(basket, Copies("BallOfWool"));
         AssertLevelDone(3);
     }
+
+    [Fact]
+    public void AWheelStoppedMidSpinSpinsAgainAfterItsReset()
+    {
+        Start();
+        var wheel = New<MakeWool>("SpinningWheel");
+        wheel.IsDisableOnReset = true;
+        wheel.Speed = 90f;
+        wheel.GroundWools = new Disolve[0];
+        wheel.WoolPoints = new Transform[0];
+        wheel.OnValidate();
+        Host.Frame();
+        void Spin()
+        {
+            Host.BeginDrag(wheel.gameObject);
+            Host.DragTo(wheel.transform.position + new Vector3(0.3f, 0.3f, 0f));
+            Host.EndDrag();
+            Host.Run(0.2f);
+        }
+
+        Spin();
+        wheel.Hide();
+        wheel.ResetToDefault();
+        wheel.gameObject.SetActive(true);
+        var rotation = wheel.transform.rotation;
+        Spin();
+        Assert.NotEqual(rotation, wheel.transform.rotation);
+    }
 }
