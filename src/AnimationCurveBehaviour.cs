@@ -78,7 +78,10 @@ public class AnimationCurveBehaviour : MonoBehaviour
                     break;
                 case AnimationCurveType.Rotation:
                     var rotation = Quaternion.LerpUnclamped(Quaternion.Euler(origin), Quaternion.Euler(target), curvePercent);
-                    _transform.rotation = rotation;
+                    if (IsUseLocalSpace)
+                        _transform.localRotation = rotation;
+                    else
+                        _transform.rotation = rotation;
                     break;
                 case AnimationCurveType.Scale:
                     var scale = Vector3.LerpUnclamped(origin, target, curvePercent);
@@ -87,7 +90,7 @@ public class AnimationCurveBehaviour : MonoBehaviour
             }
             yield return null;
         }
-        GameManager.UnblockInput();
+        if (IsBlockInput) GameManager.UnblockInput();
     }
  
     private float GetCurvePercent(float journey, float duration, AnimationCurve curve)

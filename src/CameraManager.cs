@@ -15,11 +15,12 @@ public class CameraManager : MonoBehaviour
  
     /// <summary>
     /// Moves toward position at Speed units per second; action runs once the camera is within 0.01
-    /// units.
+    /// units. A new move replaces one still running, and its action.
     /// </summary>
     public void MoveCamera(Vector3 position, Action action = null)
     {
         _movePosition = position;
+        StopAllCoroutines();
         StartCoroutine(Move(action));
     }
  
@@ -34,15 +35,18 @@ public class CameraManager : MonoBehaviour
     {
         StopAllCoroutines();
         _transform.position = SceneCameraPosition;
+        if (action != null) action();
     }
     public void SetMenuCamera(Action action = null)
     {
         _transform.position = MenuCameraPosition;
+        if (action != null) action();
     }
  
     public void MoveToStart(Action action = null)
     {
         _movePosition = new Vector3(0, 0, -10);
+        StopAllCoroutines();
         StartCoroutine(Move(action));
     }
  

@@ -29,7 +29,7 @@ public class Character : Reset
         // Reactivated first because Move.StartMove refuses to run on an inactive object.
         if (!gameObject.activeInHierarchy) gameObject.SetActive(true);
         MoveType = moveType;
-        CharacterAnimator.SetBool("IsWalk", true);
+        CharacterAnimator.SetBool("IsWalk", moveType != CharacterMove.Start);
         // Ensures Transform is set before the Start case writes its position.
         UpdateTransform();
         // Delay must be set before StartMove, which reads it when the coroutine starts.
@@ -88,10 +88,10 @@ public class Character : Reset
  
     public void DropCoins(int count)
     {
-        CoinParticles.Emit(count);
         CoinParticles.gameObject.SetActive(true);
-        // Coins are emitted before the particle object is activated. The object is turned off
-        // again after 2 seconds.
+        CoinParticles.Emit(count);
+        // The particle object is activated before the coins are emitted, and turned off again
+        // after 2 seconds.
         StartCoroutine(DisableParicles());
     }
  

@@ -33,6 +33,7 @@ public class HoneyHeathBig : Reset
         EmptyJar.ResetToDefault();
         _currentJarIndex = 0;
         _isFill = false;
+        _isJar = false;
         base.ResetToDefault();
     }
 

@@ -30,7 +30,8 @@ public class Singleton<T> : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		if (instance == null)
+		// Instance may already have found this object before its Awake.
+		if (instance == null || instance == (this as T))
 		{
 			instance = this as T;
 			DontDestroyOnLoad(instance.gameObject);

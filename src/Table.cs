@@ -89,6 +89,7 @@ public class Table : Reset, IUpdateProgress
         {
             Destroy(item);
         }
+        _fullBottles.Clear();
     }
 
     private void OnFillEnd()

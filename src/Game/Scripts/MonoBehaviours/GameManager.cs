@@ -12,7 +12,7 @@ namespace Game.Scripts.MonoBehaviours
         public SoundManager SoundManager;
 
         private bool _isBlockInput;
-        private bool _isTimeBlock;
+        private int _timeBlockCount;
 
         /// <summary>
         /// Sets the shared flag that other handlers check, plus a copy on this instance.
@@ -35,18 +35,19 @@ namespace Game.Scripts.MonoBehaviours
         private IEnumerator _BlockInputForTime(float time)
         {
             BlockInput();
-            // While this is true, UnblockInput returns early. For example, fades that end inside
-            // the eight-second level-done block cannot release input.
-            _isTimeBlock = true;
+            // While a timed block runs, UnblockInput returns early. For example, fades that end
+            // inside the eight-second level-done block cannot release input.
+            _timeBlockCount++;
             yield return new WaitForSeconds(time);
-            _isTimeBlock = false;
+            _timeBlockCount--;
             UnblockInput();
         }
 
         public static void UnblockInput()
         {
-            // Because of this early return, a timed block can only be lifted by its own coroutine.
-            if (Instance._isTimeBlock)
+            // Because of this early return, timed blocks can only be lifted by the last of their
+            // coroutines.
+            if (Instance._timeBlockCount > 0)
             {
                 return;
             }
