@@ -82,21 +82,21 @@ public class Basket : MonoBehaviour
         }
     }
 
-    private IEnumerator MoveToBasket(Transform objecTransform, Transform target, float duration)
+    private IEnumerator MoveToBasket(Transform objectTransform, Transform target, float duration)
     {
         // Two phases of 0.3 seconds each: first a move to MovePosition, then a move and rotation
         // into the slot.
-        yield return this.AnimateMove(objecTransform, MovePosition, 0.3f);
-        yield return this.AnimateMoveAndRotation(objecTransform, target, 0.3f);
+        yield return this.AnimateMove(objectTransform, MovePosition, 0.3f);
+        yield return this.AnimateMoveAndRotation(objectTransform, target, 0.3f);
         GameManager.UnblockInput();
         SceneManager.UpdateProgress();
         _isMove = false;
     }
 
-    private IEnumerator AnimateMove(Transform objecTransform, Transform target, float duration)
+    private IEnumerator AnimateMove(Transform objectTransform, Transform target, float duration)
     {
         float journey = 0f;
-        var originPosition = objecTransform.position;
+        var originPosition = objectTransform.position;
         var targetPosition = target.position;
 
         while (journey <= duration)
@@ -107,19 +107,19 @@ public class Basket : MonoBehaviour
             float percent = Mathf.Clamp01(journey / duration);
             float curvePercent = _moveCurve.Evaluate(percent);
 
-            objecTransform.position = Vector3.LerpUnclamped(originPosition, targetPosition, curvePercent);
+            objectTransform.position = Vector3.LerpUnclamped(originPosition, targetPosition, curvePercent);
 
             yield return null;
         }
     }
 
-    private IEnumerator AnimateMoveAndRotation(Transform objecTransform, Transform target, float duration)
+    private IEnumerator AnimateMoveAndRotation(Transform objectTransform, Transform target, float duration)
     {
         float journey = 0f;
-        var originPosition = objecTransform.position;
+        var originPosition = objectTransform.position;
         var targetPosition = target.position;
 
-        var originRotation = Quaternion.Euler(objecTransform.rotation.eulerAngles);
+        var originRotation = Quaternion.Euler(objectTransform.rotation.eulerAngles);
         var targetRotation = Quaternion.Euler(target.rotation.eulerAngles);
 
         while (journey <= duration)
@@ -128,8 +128,8 @@ public class Basket : MonoBehaviour
             float percent = Mathf.Clamp01(journey / duration);
             float curvePercent = _rotationCurve.Evaluate(percent);
 
-            objecTransform.rotation = Quaternion.SlerpUnclamped(originRotation, targetRotation, curvePercent);
-            objecTransform.position = Vector3.LerpUnclamped(originPosition, targetPosition, curvePercent);
+            objectTransform.rotation = Quaternion.SlerpUnclamped(originRotation, targetRotation, curvePercent);
+            objectTransform.position = Vector3.LerpUnclamped(originPosition, targetPosition, curvePercent);
 
             yield return null;
         }

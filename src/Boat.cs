@@ -154,40 +154,40 @@ public class Boat : Reset
         StartCoroutine(EnableFish());
     }
     
-    private IEnumerator Rotate(Transform objecTransform, Quaternion target, float duration)
+    private IEnumerator Rotate(Transform objectTransform, Quaternion target, float duration)
     {
         var journey = 0f;
         // The loop condition uses <=, so the last pass always runs with percent at 1 and lands on
         // the curve end.
-        var originRotation = Quaternion.Euler(objecTransform.rotation.eulerAngles);
+        var originRotation = Quaternion.Euler(objectTransform.rotation.eulerAngles);
         while (journey <= duration) {
             journey = journey + Time.deltaTime;
             var percent = Mathf.Clamp01(journey / duration);
             var curvePercent = _rotationCurve.Evaluate(percent);
             // Unclamped slerp lets a curve that overshoots 0..1 rotate past the target.
-            objecTransform.rotation = Quaternion.SlerpUnclamped(originRotation, target, curvePercent);
+            objectTransform.rotation = Quaternion.SlerpUnclamped(originRotation, target, curvePercent);
             
             yield return null;
         }
     }
     
-    private IEnumerator AnimateMoveAndRotation(Transform objecTransform, Transform target, float duration)
+    private IEnumerator AnimateMoveAndRotation(Transform objectTransform, Transform target, float duration)
     {
         var journey = 0f;
-        var originPosition = objecTransform.position; 
+        var originPosition = objectTransform.position; 
         var targetPosition = target.position;  
-        var originRotation = Quaternion.Euler(objecTransform.rotation.eulerAngles);
+        var originRotation = Quaternion.Euler(objectTransform.rotation.eulerAngles);
         var targetRotation = Quaternion.Euler(target.rotation.eulerAngles);
-        var originScale = objecTransform.localScale;
+        var originScale = objectTransform.localScale;
         var targetScale = target.localScale;
         
         while (journey <= duration) {
             journey = journey + Time.deltaTime;
             var percent = Mathf.Clamp01(journey / duration);
             var curvePercent = _rotationCurve.Evaluate(percent);
-            objecTransform.rotation = Quaternion.SlerpUnclamped(originRotation, targetRotation, curvePercent);
-            objecTransform.position = Vector3.LerpUnclamped(originPosition, targetPosition, curvePercent);
-            objecTransform.localScale = Vector3.LerpUnclamped(originScale, targetScale, curvePercent);
+            objectTransform.rotation = Quaternion.SlerpUnclamped(originRotation, targetRotation, curvePercent);
+            objectTransform.position = Vector3.LerpUnclamped(originPosition, targetPosition, curvePercent);
+            objectTransform.localScale = Vector3.LerpUnclamped(originScale, targetScale, curvePercent);
             
             yield return null;
         }

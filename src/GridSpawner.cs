@@ -48,10 +48,10 @@ public class GridSpawner : MonoBehaviour
 					{
 						// Jitter lies in ±(spacing-minSpacing)/2 per axis, so neighbours stay at
 						// least minSpacing apart; e.g. spacing 1, minSpacing 0.6 gives ±0.2.
-						float randInZRotation = ((Random.value * 2f) - 1f) * (spacing - minSpacing) * .5f;
-						float randInZRotation2 = ((Random.value * 2f) - 1f) * (spacing - minSpacing) * .5f;
+						float randomOffsetX = ((Random.value * 2f) - 1f) * (spacing - minSpacing) * .5f;
+						float randomOffsetY = ((Random.value * 2f) - 1f) * (spacing - minSpacing) * .5f;
 
-						Vector3 randomPosition = new Vector3(randInZRotation, randInZRotation2, 0.0f);
+						Vector3 randomPosition = new Vector3(randomOffsetX, randomOffsetY, 0.0f);
 						var spawn = Instantiate(spawnTransform, position + randomPosition, Quaternion.identity);
 						spawn.parent = transform;
 					}

@@ -44,9 +44,9 @@ public class MakeWool : Reset, IDragHandler
     private Transform _transform;
     private float _rotationTime;
 
-    private int __currentRotateCount;
+    private int _currentRotateCount;
     private Camera _camera;
-    private List<Transform> __currentWoolPoints;
+    private List<Transform> _currentWoolPoints;
 
     public override void ResetToDefault()
     {
@@ -59,8 +59,8 @@ public class MakeWool : Reset, IDragHandler
         // Working copies are consumed front to back, while the serialized arrays stay intact for
         // the next reset.
         _currentGroundWools = GroundWools.ToList();
-        __currentWoolPoints = WoolPoints.ToList();
-        __currentRotateCount = 0;
+        _currentWoolPoints = WoolPoints.ToList();
+        _currentRotateCount = 0;
         _rotationTime = 0;
         _isRotate = false;
         _lastDragPosition = Vector3.zero;
@@ -109,9 +109,9 @@ public class MakeWool : Reset, IDragHandler
         _rotationTime += Time.deltaTime;
         if (_rotationTime >= MaxRotateTime)
         {
-            __currentRotateCount++;
+            _currentRotateCount++;
             _isRotate = false;
-            if (__currentRotateCount >= RotateCountToCreateWool)
+            if (_currentRotateCount >= RotateCountToCreateWool)
             {
                 StartCoroutine(CreateWool());
             }
@@ -135,9 +135,9 @@ public class MakeWool : Reset, IDragHandler
     private IEnumerator CreateWool()
     {
         GameManager.BlockInput();
-        __currentRotateCount = 0;
+        _currentRotateCount = 0;
         // Ground wool starts dissolving only once fewer than three wool points remain.
-        if (_currentGroundWools.Count > 0 && __currentWoolPoints.Count < 3)
+        if (_currentGroundWools.Count > 0 && _currentWoolPoints.Count < 3)
         {
             var item = _currentGroundWools.First();
             item.Invert = false;
@@ -154,11 +154,11 @@ public class MakeWool : Reset, IDragHandler
         clone.gameObject.SetActive(true);
         // Once every wool point is used, further clones stay where they spawned, but progress is
         // still reported.
-        if (__currentWoolPoints.Count > 0)
+        if (_currentWoolPoints.Count > 0)
         {
-            var point = __currentWoolPoints.First();
+            var point = _currentWoolPoints.First();
             clone.GetComponent<Move>().StartMove(point.position);
-            __currentWoolPoints.Remove(point);
+            _currentWoolPoints.Remove(point);
         }
 
         clone.GetComponent<Scale>().ScaleUp();

@@ -96,17 +96,17 @@ public class Tractor : Reset
     /// <summary>
     /// Moves one unit per second; input stays blocked until the destination is reached within 0.01.
     /// </summary>
-    private IEnumerator MoveToPosition(Transform obejctTransform, Vector3 destination)
+    private IEnumerator MoveToPosition(Transform objectTransform, Vector3 destination)
     {
         GameManager.BlockInput();
 
-        Vector3 currentPosition = obejctTransform.position;
+        Vector3 currentPosition = objectTransform.position;
         Vector3 newPosition = Vector3.MoveTowards(currentPosition, destination, Time.deltaTime);
-        obejctTransform.position = newPosition;
+        objectTransform.position = newPosition;
 
         if (Vector3.Distance(currentPosition, destination) < 0.01f)
         {
-            obejctTransform.position = destination;
+            objectTransform.position = destination;
             
             GameManager.UnblockInput();
             OnMoveDone();
@@ -115,6 +115,6 @@ public class Tractor : Reset
 
         yield return new WaitForSeconds(Time.deltaTime);
         // Each step waits on a nested coroutine, so nesting grows with the distance travelled.
-        yield return MoveToPosition(obejctTransform, destination);
+        yield return MoveToPosition(objectTransform, destination);
     }
 }

@@ -96,7 +96,7 @@ public class Tree : Reset
     public void Throw() => StartCoroutine(_Throw());
     public void Dig()
     {
-        StartCoroutine(DisableShowelDropzone());
+        StartCoroutine(DisableShovelDropzone());
         // Only the clod at the current index is hidden, so repeated digs before a throw hit the
         // same clod.
         TreeEarth[_currentEarthIndex].SetActive(false);
@@ -105,7 +105,7 @@ public class Tree : Reset
     /// Hides the shovel dropzone for one second so a single drag cannot trigger several digs in a
     /// row.
     /// </summary>
-    private IEnumerator DisableShowelDropzone()
+    private IEnumerator DisableShovelDropzone()
     {
         ShovelDropzone.gameObject.SetActive(false);
         yield return new WaitForSeconds(1);

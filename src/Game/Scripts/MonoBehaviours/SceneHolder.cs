@@ -170,11 +170,11 @@ namespace Game.Scripts.MonoBehaviours
             GameManager.BlockInput();
             StartCoroutine(Fade.BeginFade(() =>
             {
-                StartCoroutine(_LeveDone());
+                StartCoroutine(_LevelDone());
             },null));
         }
 
-        private IEnumerator _LeveDone()
+        private IEnumerator _LevelDone()
         {
             print("Reklama");
             // Eight seconds covers about 7.8 seconds of waits below. The final UnblockInput may be
