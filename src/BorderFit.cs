@@ -33,8 +33,7 @@ public class BorderFit : MonoBehaviour
         {
             x += Multiplier * (SceneSize / 2);
         }
-        var position = new Vector3(x, transform.position.y, transform.position.z);
-        transform.position = position;
+        transform.position = new Vector3(x, transform.position.y, transform.position.z);
     }
 
     private IEnumerator SetPosition(Vector3 position)

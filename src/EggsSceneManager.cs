@@ -85,7 +85,7 @@ public class EggsSceneManager : BaseSceneManager
             case StageType.Stage1:
                 IsFirstTime = false;
                 // Progress is a 0 to 1 fraction, for example 3 of 6 gives 0.5.
-                ProgressBar.SetProgress((float)CurrentStage.CurrentProgress / (float)CurrentStage.ProgressToDone);
+                ProgressBar.SetProgress((float)CurrentStage.CurrentProgress / CurrentStage.ProgressToDone);
                 if (!CurrentStage.IsDone)
                 {
                     // Mouths close and a new worm spawns after each feed until the stage is done.
@@ -102,7 +102,7 @@ public class EggsSceneManager : BaseSceneManager
                 }
                 break;
             case StageType.Stage2:
-                ProgressBar.SetProgress((float)CurrentStage.CurrentProgress / (float)CurrentStage.ProgressToDone);
+                ProgressBar.SetProgress((float)CurrentStage.CurrentProgress / CurrentStage.ProgressToDone);
                 if (CurrentStage.IsDone)
                 {
                     ProgressBar.Hide();

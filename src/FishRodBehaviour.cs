@@ -84,7 +84,6 @@ public class FishRodBehaviour : Reset
     private IEnumerator AnimateRotation(Vector3 origin, Vector3 target, float duration, bool isReturn = false)
     {
         var journey = 0f;
-        var tempTransform = Transform;
         var animationCurve = CurvesHolder.GetCurve(CurveType.Move);
         // Input stays blocked for the whole animation; stopping it early leaves the matching
         // unblock unrun.
@@ -93,8 +92,7 @@ public class FishRodBehaviour : Reset
             journey = journey + Time.deltaTime;
             var percent = Mathf.Clamp01(journey / duration);
             var curvePercent = animationCurve.Evaluate(percent);
-            var vector = Quaternion.LerpUnclamped(Quaternion.Euler(origin), Quaternion.Euler(target), curvePercent);
-            tempTransform.rotation = vector;
+            Transform.rotation = Quaternion.LerpUnclamped(Quaternion.Euler(origin), Quaternion.Euler(target), curvePercent);
             
             yield return null;
         }

@@ -47,9 +47,8 @@ public class HoneySceneManager : BaseSceneManager
         ProgressBar.ResetToDefault();
         Background2.gameObject.SetActive(false);
         Hand.ResetToDefault();
-        var transforms = TrashHolder;
         // Removes the jars made during filling, which are parented to TrashHolder.
-        foreach (Transform child in transforms) {
+        foreach (Transform child in TrashHolder) {
             Destroy(child.gameObject);
         }
         base.OnReset();

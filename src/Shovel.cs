@@ -36,7 +36,7 @@ public class Shovel : MonoBehaviour
 	private bool _isEnd;
 
 	private bool _isCheckAnimation;
-	private bool _isTrowStarted;
+	private bool _isThrowStarted;
 	private bool _isDig;
 	
 	private void Awake()
@@ -110,9 +110,9 @@ public class Shovel : MonoBehaviour
 		}
 
 		// The flag keeps repeated Earth contacts from starting another throw while one is running.
-		if (other.CompareTag("Earth") && _isDirt && !_isTrowStarted)
+		if (other.CompareTag("Earth") && _isDirt && !_isThrowStarted)
 		{
-			_isTrowStarted = true;
+			_isThrowStarted = true;
 			StartCoroutine(Trow(other));
 		}
 	}
@@ -121,7 +121,7 @@ public class Shovel : MonoBehaviour
 	{
 		// Leaving the hole before digging finishes undoes the dig setup, and the shovel returns if
 		// it was already dropped.
-		if (other.gameObject.CompareTag("Hole") && !_isDirt && !_isDig && !_isTrowStarted)
+		if (other.gameObject.CompareTag("Hole") && !_isDirt && !_isDig && !_isThrowStarted)
 		{
 			StopAllCoroutines();
 			
@@ -142,7 +142,7 @@ public class Shovel : MonoBehaviour
 			DragBehaviour.IsReturnOnFail = true;
 		}
 
-		if (other.CompareTag("Earth") && _isDirt && !_isTrowStarted && !_isDig)
+		if (other.CompareTag("Earth") && _isDirt && !_isThrowStarted && !_isDig)
 		{
 			_isDrag = false;
 			DragBehaviour.BlockDrag = false;
@@ -193,7 +193,7 @@ public class Shovel : MonoBehaviour
 		Animator.enabled = true;
 		DragBehaviour.enabled = true;
 		
-		_isTrowStarted = false;
+		_isThrowStarted = false;
 	}
 
 	IEnumerator Dig(Collider2D other)
@@ -255,7 +255,6 @@ public class Shovel : MonoBehaviour
 		var targetScale = new Vector3(0.714865f, 0.660265f, 1f);
 
 		var originPosition = origin.position;
-		var targetPosition = target;
 
 		// Journey can overshoot the duration on the last frame; GetCurvePercent clamps it to 1 so
 		// the shovel lands on the target.
@@ -266,12 +265,10 @@ public class Shovel : MonoBehaviour
 			var curvePercent = GetCurvePercent(journey, duration, _curve);
 
 			// Move.
-			var positionVector = Vector3.LerpUnclamped(originPosition, targetPosition, curvePercent);
-			_transform.position = positionVector;
+			_transform.position = Vector3.LerpUnclamped(originPosition, target, curvePercent);
 
 			// Scale.
-			var scaleVector = Vector3.LerpUnclamped(originScale, targetScale, curvePercent);
-			_transform.localScale = scaleVector;
+			_transform.localScale = Vector3.LerpUnclamped(originScale, targetScale, curvePercent);
               
 			yield return null;
 		}

@@ -163,11 +163,10 @@ public class Table : Reset, IUpdateProgress
     {
         float duration = 0.5f;
         float journey = 0f;
-        Transform basketTransform = Basket;
         var curve = CurvesHolder.GetCurve(CurveType.Move);
-        Vector3 originPosition = basketTransform.localPosition;
+        Vector3 originPosition = Basket.localPosition;
         Vector3 targetPosition = new Vector3(0.641f, -0.04f, 0.152f);
-        var origonScale = basketTransform.localScale;
+        var originScale = Basket.localScale;
         Vector3 targetScale = new Vector3(0.7f, 0.7f, 1f);
         // Input stays blocked here; this method never unblocks it.
         GameManager.BlockInput();
@@ -176,10 +175,8 @@ public class Table : Reset, IUpdateProgress
         {
             journey += Time.deltaTime;
             float curvePercent = GetCurvePercent(journey, duration, curve);
-            var vector = Vector3.LerpUnclamped(originPosition, targetPosition, curvePercent);
-            basketTransform.localPosition = vector;
-            var scaleVector = Vector3.LerpUnclamped(origonScale, targetScale, curvePercent);
-            basketTransform.localScale = scaleVector;
+            Basket.localPosition = Vector3.LerpUnclamped(originPosition, targetPosition, curvePercent);
+            Basket.localScale = Vector3.LerpUnclamped(originScale, targetScale, curvePercent);
             yield return null;
         }
         SceneManager.UpdateProgress();

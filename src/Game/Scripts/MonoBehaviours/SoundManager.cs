@@ -166,9 +166,7 @@ namespace Game.Scripts.MonoBehaviours
         
         private AudioClip LoadSound(string path, string folder, string soundName)
         {
-            path = $"{path}/{folder}/{soundName}";
-            AudioClip clip = Resources.Load<AudioClip>(path);
-            return clip;
+            return Resources.Load<AudioClip>($"{path}/{folder}/{soundName}");
         }
     }
 }
