@@ -92,10 +92,10 @@ public class Character : Reset
         CoinParticles.Emit(count);
         // The particle object is activated before the coins are emitted, and turned off again
         // after 2 seconds.
-        StartCoroutine(DisableParicles());
+        StartCoroutine(DisableParticles());
     }
  
-    IEnumerator DisableParicles()
+    IEnumerator DisableParticles()
     {
         yield return new WaitForSeconds(2f);
         CoinParticles.gameObject.SetActive(false);

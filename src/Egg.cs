@@ -54,10 +54,10 @@ public class Egg : MonoBehaviour
         {
             _isTriggered = true;
             _spriteRenderer.sprite = BreakSprite;
-            var transform = _transform.position;
+            var position = _transform.position;
             // The broken egg moves back one unit on z before it is destroyed 2 seconds later.
-            transform.z += 1;
-            _transform.position = transform;
+            position.z += 1;
+            _transform.position = position;
             Singleton<GameManager>.Instance.PlayFarmSound("BrokenEgg", 3);
             Destroy(this.gameObject, 2f);
         }

@@ -102,26 +102,26 @@ public class FishList : MonoBehaviour
     /// With an item given, only items listed before it ride the plane up; the item itself and the
     /// ones after stay in place.
     /// </summary>
-    public void MoveUp(BoardShip itemTransform = null)
+    public void MoveUp(BoardShip removedItem = null)
     {
-        if (itemTransform != null)
+        if (removedItem != null)
         {
-            var isnext = false;
+            var isNext = false;
             foreach (var item in Items)
             {
-                if (item == itemTransform)
+                if (item == removedItem)
                 {
-                    isnext = true;
+                    isNext = true;
                 }
 
-                if (isnext)
+                if (isNext)
                     break;
 
                 item.Transform.SetParent(PlaneTransform);
             }
             
             // Removed after the loop, since changing Items while iterating it would throw.
-            Items.Remove(itemTransform);
+            Items.Remove(removedItem);
         }
         else
         {

@@ -171,11 +171,11 @@ public class HandController : MonoBehaviour
 		// Блокируем обьект на перенос
 		var moveScript = _returnItem.GetComponent<Move>();
 		// The returned item must carry a Move component; DragBehaviour is optional.
-		var itemCollider2D = _returnItem.GetComponent<DragBehaviour>();
+		var dragScript = _returnItem.GetComponent<DragBehaviour>();
 
-		if (itemCollider2D)
+		if (dragScript)
 		{
-			itemCollider2D.enabled = false;
+			dragScript.enabled = false;
 		}
 
 		// Двигаем обьект

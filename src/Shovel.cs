@@ -113,7 +113,7 @@ public class Shovel : MonoBehaviour
 		if (other.CompareTag("Earth") && _isDirt && !_isThrowStarted)
 		{
 			_isThrowStarted = true;
-			StartCoroutine(Trow(other));
+			StartCoroutine(Throw(other));
 		}
 	}
 
@@ -154,7 +154,7 @@ public class Shovel : MonoBehaviour
 		}
 	}
 
-	IEnumerator Trow(Collider2D other)
+	IEnumerator Throw(Collider2D other)
 	{
 		DragBehaviour.enabled = false;
 		DragBehaviour.BlockDrag = true;
