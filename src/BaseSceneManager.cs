@@ -97,7 +97,7 @@ public abstract class BaseSceneManager : MonoBehaviour
 		if (CurrentStage.IsDone)
 		{
 			var newIndex = index + 1;
-			var newStage = (StageType) newIndex;;
+			var newStage = (StageType) newIndex;
 
 			// After the last stage, the level ends instead of indexing past the list.
 			if (newIndex >= Stages.Count)

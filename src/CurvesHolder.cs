@@ -22,6 +22,6 @@ public class CurvesHolder : Singleton<CurvesHolder>
     {
         var curve = Singleton<CurvesHolder>.Instance.Curves.FirstOrDefault(x => x.Type == type);
  
-        return curve == null ? null : Singleton<CurvesHolder>.Instance.Curves.FirstOrDefault(x => x.Type == type).Curve;
+        return curve == null ? null : curve.Curve;
     }
 }

@@ -21,7 +21,7 @@ public class Disolve : MonoBehaviour
     /// </summary>
     public void StartDisolve()
     {
-        _currentValue = Invert ? 0 : 1;
+        _currentValue = Invert ? MinValue : MaxValue;
         StartCoroutine(_Disolve());
     }
  

@@ -107,14 +107,13 @@ public class Move : MonoBehaviour
     IEnumerator MoveToPositionDelay(float delay, Vector3 destination)
     {
         yield return new WaitForSeconds(delay);
-        var destinationPosition = destination;
         if (IsUseSceenDifference)
         {
             // Only x is scaled, and only after the delay has passed.
-            destinationPosition.x *= GeneralSettings.ScreenDifference;
+            destination.x *= GeneralSettings.ScreenDifference;
         }
         // Started on this component, so StopAllCoroutines here stops the inner move as well.
-        StartCoroutine(MoveUtils.MoveToPosition(Transform, destinationPosition, Precision, Speed, OnMoveDoneAction, IsBlockInput));
+        StartCoroutine(MoveUtils.MoveToPosition(Transform, destination, Precision, Speed, OnMoveDoneAction, IsBlockInput));
     }
  
     void OnMoveDoneAction()
